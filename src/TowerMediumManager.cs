@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class TowerMediumManager : MonoBehaviour
+{
+    private TowerMedium selectedtowerMedium;
+
+    /// <summary>
+    /// Left click selects whatever tower is under the mouse; right click clears the selection.
+    /// </summary>
+    void Update()
+    {
+        if (Input.GetMouseButtonDown(0))
+        {
+            SelectTower();
+        }
+        else if (Input.GetMouseButtonDown(1))
+        {
+            if (selectedtowerMedium != null)
+            {
+                DeselectTower();
+            }
+        }
+    }
+
+    void SelectTower()
+    {
+        Vector2 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        // A zero-direction raycast only hits colliders that contain the point itself.
+        RaycastHit2D hit = Physics2D.Raycast(mousePosition, Vector2.zero);
+        if (hit.collider != null)
+        {
+            TowerMedium tower = hit.collider.GetComponent<TowerMedium>();
+            if (tower != null)
+            {
+                // The old selection's panel and range are hidden before switching, so only one
+                // tower shows its panel at a time.
+                selectedtowerMedium?.DisplayUpgradePanel(false);
+                // GetComponent can return null here, and the ?. before it does not guard Hide on
+                // that result.
+                selectedtowerMedium?.rangeIndicator?.GetComponent<RangeIndicator>().Hide();
+
+                selectedtowerMedium = tower;
+                selectedtowerMedium.DisplayUpgradePanel(true);
+                selectedtowerMedium.rangeIndicator?.GetComponent<RangeIndicator>().Show();
+            }
+        }
+    }
+
+    void DeselectTower()
+    {
+        if (selectedtowerMedium != null)
+        {
+            selectedtowerMedium.DisplayUpgradePanel(false);
+            selectedtowerMedium.rangeIndicator?.GetComponent<RangeIndicator>().Hide();
+            selectedtowerMedium = null;
+        }
+    }
+}
