@@ -73,6 +73,7 @@ public static partial class Scenes
         UpgradeManager um = upgrades.AddComponent<UpgradeManager>();
         UpgradePanel(upgradePanel.transform, um);
         Button superMonkey = Button(canvas, "SuperMonkey", 6.5f, -4.7f);
+        superMonkey.gameObject.SetActive(false);
         um.superMonkeyButton = superMonkey;
         um.bladeMaelstromButton = Button(canvas, "BladeMaelstrom", 8.5f, -4.7f, null);
         um.bladeMaelstromFillImage = um.bladeMaelstromButton.GetComponent<Image>();

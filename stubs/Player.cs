@@ -296,37 +296,36 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public class Entry { public LogType type; public string message; public int count; }
+        public class Entry { public LogType type; public string message; public int count; internal int shown; }
 
-        /// <summary>What was logged, identical lines in a row collapsed into one with a count.</summary>
+        /// <summary>What was logged. A line that repeats one of the last few lines (the scripts log per
+        /// frame) is collapsed into that line's count.</summary>
         public static readonly List<Entry> entries = new List<Entry>();
         public static bool echo = true;
+        const int Window = 8;
 
         public static void Log(object message) => Write(LogType.Log, message);
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
 
-        static int printed;
-
         static void Write(LogType type, object message)
         {
             string text = message?.ToString() ?? "Null";
-            Entry last = entries.LastOrDefault();
-            if (last != null && last.type == type && last.message == text) { last.count++; return; }
-            Flush();
-            entries.Add(new Entry { type = type, message = text, count = 1 });
-            printed = 1;
+            Entry same = entries.Skip(Math.Max(0, entries.Count - Window)).FirstOrDefault(e => e.type == type && e.message == text);
+            if (same != null) { same.count++; return; }
+            entries.Add(new Entry { type = type, message = text, count = 1, shown = 1 });
             if (echo) Console.WriteLine($"[{type.ToString().ToLowerInvariant()}] {text}");
         }
 
-        /// <summary>Prints how often the last line came in a row, if it came again since the last print.</summary>
+        /// <summary>Prints the counts of the recent lines that came again since they were printed.</summary>
         public static void Flush()
         {
-            Entry last = entries.LastOrDefault();
-            if (last == null || last.count == printed) return;
-            printed = last.count;
-            if (echo) Console.WriteLine($"[{last.type.ToString().ToLowerInvariant()}] (the line above {last.count} times in a row)");
+            foreach (Entry e in entries.Skip(Math.Max(0, entries.Count - Window)).Where(e => e.count > e.shown))
+            {
+                if (echo) Console.WriteLine($"[{e.type.ToString().ToLowerInvariant()}] (x{e.count}) {e.message}");
+                e.shown = e.count;
+            }
         }
     }
 
