@@ -85,7 +85,8 @@ public class TowerDamage : MonoBehaviour
 
         if (projectileScript != null)
         {
-           
+            projectileScript.damage = damage;
+            projectileScript.Initialize(firePoint.right, projectileScript.pierce, null);
         }
     }
 

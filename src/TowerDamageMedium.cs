@@ -89,8 +89,8 @@ public class TowerDamageMedium : MonoBehaviour
 
        if (projectile != null)
         {
-            
-            
+            projectile.damage = damage;
+            projectile.Initialize(firePoint.right, projectile.speed, projectile.pierce, null);
         }
     }
 
