@@ -83,9 +83,9 @@ public class ResourcesMediumManagement : MonoBehaviour
         for (int i = 0; i < numberofBloons; i++)
         {
             GameObject bloonPrefab = Instantiate(bloonPrefabs[i % bloonPrefabs.Length]);
-            bloonPrefab.transform.position = PathContainer.pathPoints[0].position;
+            bloonPrefab.transform.position = PathContainerMedium.pathPointsinMedium[0].position;
 
-            bloonPrefab.GetComponent<bloon>().InitialiseBloon(bloon.Layer.pink);
+            bloonPrefab.GetComponent<BloonsMedium>().InitialiseBloon(BloonsMedium.Layer.pink);
             yield return new WaitForSeconds(3.5f);
         }
     }
