@@ -35,13 +35,11 @@ public class TowerMediumManager : MonoBehaviour
                 // The old selection's panel and range are hidden before switching, so only one
                 // tower shows its panel at a time.
                 selectedtowerMedium?.DisplayUpgradePanel(false);
-                // GetComponent can return null here, and the ?. before it does not guard Hide on
-                // that result.
-                selectedtowerMedium?.rangeIndicator?.GetComponent<RangeIndicator>().Hide();
+                selectedtowerMedium?.rangeIndicator?.GetComponent<RangeMediumIndicator>().Hide();
 
                 selectedtowerMedium = tower;
                 selectedtowerMedium.DisplayUpgradePanel(true);
-                selectedtowerMedium.rangeIndicator?.GetComponent<RangeIndicator>().Show();
+                selectedtowerMedium.rangeIndicator?.GetComponent<RangeMediumIndicator>().Show();
             }
         }
     }
@@ -51,7 +49,7 @@ public class TowerMediumManager : MonoBehaviour
         if (selectedtowerMedium != null)
         {
             selectedtowerMedium.DisplayUpgradePanel(false);
-            selectedtowerMedium.rangeIndicator?.GetComponent<RangeIndicator>().Hide();
+            selectedtowerMedium.rangeIndicator?.GetComponent<RangeMediumIndicator>().Hide();
             selectedtowerMedium = null;
         }
     }
