@@ -37,8 +37,8 @@ public class PauseHandeler : MonoBehaviour
 
     public void MainMenu()
     {
-        // Loads build index 0; timeScale is not reset here, so paused time carries into that
-        // scene.
+        // Loads build index 0; the level chosen there starts at normal speed (ChangeScene resets
+        // timeScale).
         SceneManager.LoadScene(0);
         Debug.Log("go to menu");
     }

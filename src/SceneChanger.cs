@@ -21,6 +21,7 @@ public class SceneChanger : MonoBehaviour
 
     public void ChangeScene()
     {
+        Time.timeScale = 1;
         SceneManager.LoadScene(sceneId);
     }
 
