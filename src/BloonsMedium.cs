@@ -42,17 +42,8 @@ public class BloonsMedium : MonoBehaviour
 
     void Start()
     {
-        // Requires an object tagged GameManagerMedium carrying the resource manager; registering
-        // here lets the manager see when a round's balloons are all gone.
-        _resourceManagement = GameObject.FindWithTag("GameManagerMedium").GetComponent<ResourcesMediumManagement>();
+        // Registering here lets the manager see when a round's balloons are all gone.
         _resourceManagement.bloonsInRound.Add(this);
-
-        audioSource = GameObject.FindWithTag("GameManagerMedium").GetComponent<AudioSource>();
-
-        // Health must be set before the first Hit so overflow damage from InitialiseBloon works
-        // against the right layer.
-        SetLayerHealth();
-        BloonOutput(); 
 
         if (livesLost == null)
         {
@@ -286,7 +277,14 @@ public class BloonsMedium : MonoBehaviour
     /// </summary>
     public void InitialiseBloon(Layer layer, int overflowDamage = 0, int pathPointIndex = 0, int spaceOffset = 0) 
     {
+        // Requires an object tagged GameManagerMedium carrying the resource manager.
+        _resourceManagement = GameObject.FindWithTag("GameManagerMedium").GetComponent<ResourcesMediumManagement>();
+        audioSource = GameObject.FindWithTag("GameManagerMedium").GetComponent<AudioSource>();
         currentLayer = layer;
+        // Health must be set before the first Hit so overflow damage from InitialiseBloon works
+        // against the right layer.
+        SetLayerHealth();
+        BloonOutput(); 
         pathIndex = pathPointIndex;
 
         Vector2 directionOfPath = (PathContainerMedium.pathPointsinMedium[pathIndex].position - transform.position).normalized;

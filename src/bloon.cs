@@ -43,15 +43,9 @@ public class bloon : MonoBehaviour
     void Start()
     {
         
-        _resourceManagement = GameObject.FindWithTag("GameManager").GetComponent<ResourceManagement>();
         // Every bloon registers itself here on Start and must be removed on every exit path
         // (reaching the end, final pop, splitting into a MOAB).
         _resourceManagement.bloonsInRound.Add(this);
-
-        audioSource = GameObject.FindWithTag("GameManager").GetComponent<AudioSource>();
-        // sprite initialisation.
-        SetLayerHealth();
-        BloonOutput();
         
         //in case check
         if (livesLost == null)
@@ -326,7 +320,12 @@ public class bloon : MonoBehaviour
     /// </summary>
     public void InitialiseBloon(Layer layer, bool isCamo = false, int overflowDamage = 0, int pathPointIndex = 0, int spaceOffset = 0)
     {
+        _resourceManagement = GameObject.FindWithTag("GameManager").GetComponent<ResourceManagement>();
+        audioSource = GameObject.FindWithTag("GameManager").GetComponent<AudioSource>();
         currentLayer = layer;
+        // sprite initialisation, before any overflow damage is taken.
+        SetLayerHealth();
+        BloonOutput();
         this.pathIndex = pathPointIndex;
         this.isCamo = isCamo;
         // space layers
