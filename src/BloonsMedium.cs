@@ -125,6 +125,7 @@ public class BloonsMedium : MonoBehaviour
                 // this object is replaced.
                 if(isSplitLayer(currentLayer))
                 {
+                    _resourceManagement.bloonsInRound.Remove(this);
                     SplitBloon(currentLayer, damage);
                     return;
                 }
