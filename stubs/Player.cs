@@ -50,7 +50,7 @@ namespace UnityEngine
         /// <summary>Clears the world, time and log, then loads scene index at once.</summary>
         public static void Boot(int index)
         {
-            foreach (GameObject g in objects) g.destroyed = true;
+            foreach (GameObject g in objects.ToArray()) DestroyNow(g);
             objects.Clear(); components.Clear(); awoken.Clear(); started.Clear(); coroutines.Clear(); toDestroy.Clear();
             inputQueue.Clear(); Input.Clear(); Debug.entries.Clear(); Physics2D.touching.Clear();
             time = 0; frameCount = 0; quit = false; hovered = null; sceneToLoad = null;

@@ -27,3 +27,35 @@ static class Game
     public static string Text(string name) => Named(name).GetComponent<TMP_Text>().text;
     public static int Exceptions => Debug.entries.Count(e => e.type == LogType.Exception);
 }
+
+static class Easy
+{
+    public static ResourceManagement Resources => Game.Find<ResourceManagement>();
+
+    /// <summary>Loads scene 1 and lets its first frame run.</summary>
+    public static void Start()
+    {
+        Game.Boot(1);
+        Game.Do("wait 0.05");
+    }
+
+    /// <summary>A bloon sent as SendManager sends one, at a point of the path, heading for path point next.</summary>
+    public static bloon Spawn(bloon.Layer layer, Vector2 at, int next, bool camo = false)
+    {
+        GameObject prefab = layer == bloon.Layer.moab
+            ? (GameObject)typeof(SendManager).GetField("moabPrefab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Game.Find<SendManager>())
+            : Resources.bloonPrefabs[0];
+        bloon b = Object.Instantiate(prefab, at, Quaternion.identity).GetComponent<bloon>();
+        b.InitialiseBloon(layer, camo, 0, next);
+        return b;
+    }
+
+    public static bloon[] Bloons => Game.All<bloon>();
+
+    /// <summary>Places a tower by dragging it from the shop, and returns it.</summary>
+    public static T Place<T>(string shop, float x, float y) where T : Tower
+    {
+        Game.Do($"drag {shop} {x} {y}");
+        return Game.All<T>().FirstOrDefault(t => (Vector2)t.transform.position == new Vector2(x, y));
+    }
+}
