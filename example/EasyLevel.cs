@@ -156,9 +156,10 @@ public static partial class Scenes
             GameObject descPanel = Panel(p, $"UpgradePanelPath{k}", x, -3.5f, 1.9f, 1);
             Set(um, $"upgradePanelPath{k}", descPanel);
             Set(um, $"upgradeTextPath{k}", Text(descPanel.transform, $"UpgradeTextPath{k}", "", x, -3.5f, 1.9f, 1));
-            GameObject boughtPanel = Panel(p, $"BoughtPanelPath{k}", x, -3.5f, 1.9f, 1);
-            Set(um, $"boughtPanelPath{k}", boughtPanel);
-            Set(um, $"boughtTextPath{k}", Text(boughtPanel.transform, $"BoughtTextPath{k}", "", x, -3.5f, 1.9f, 1));
+            // The bought description's text sits on its panel, which the managers show and hide.
+            TMP_Text bought = Text(p, $"BoughtPanelPath{k}", "", x, -3.5f, 1.9f, 1);
+            Set(um, $"boughtPanelPath{k}", bought.gameObject);
+            Set(um, $"boughtTextPath{k}", bought);
             Image current = Image(p, $"CurrentUpgradeImagePath{k}", x, -1.6f);
             Hover(current.gameObject, () => { if (path == 1) m.ShowBoughtDescriptionPath1(); else m.ShowBoughtDescriptionPath2(); },
                 () => { if (path == 1) m.HideBoughtDescriptionPath1(); else m.HideBoughtDescriptionPath2(); });
