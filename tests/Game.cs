@@ -59,3 +59,30 @@ static class Easy
         return Game.All<T>().FirstOrDefault(t => (Vector2)t.transform.position == new Vector2(x, y));
     }
 }
+
+static class Medium
+{
+    public static ResourcesMediumManagement Resources => Game.Find<ResourcesMediumManagement>();
+
+    public static void Start()
+    {
+        Game.Boot(3);
+        Game.Do("wait 0.05");
+    }
+
+    /// <summary>A bloon sent as SendMediumManager sends one, at a point of the path, heading for path point next.</summary>
+    public static BloonsMedium Spawn(BloonsMedium.Layer layer, Vector2 at, int next)
+    {
+        BloonsMedium b = Object.Instantiate(Resources.bloonPrefabs[0], at, Quaternion.identity).GetComponent<BloonsMedium>();
+        b.InitialiseBloon(layer, 0, next);
+        return b;
+    }
+
+    public static BloonsMedium[] Bloons => Game.All<BloonsMedium>();
+
+    public static DartMonkeyMedium Place(float x, float y)
+    {
+        Game.Do($"drag DartMonkeyShop {x} {y}", "wait 0.05");
+        return Game.All<DartMonkeyMedium>().FirstOrDefault(t => (Vector2)t.transform.position == new Vector2(x, y));
+    }
+}
