@@ -227,6 +227,7 @@ public class UpgradeManager : MonoBehaviour
 
         UpdateUpgradePanel();
         UpdateSellButton();
+        UpdatePopsText();
     }
 
     public void DeselectTower()
@@ -448,7 +449,7 @@ public class UpgradeManager : MonoBehaviour
         {
             int sellValue = selectedTower.CalculateSellValue();
             // Sell value is recomputed only on selection, not each frame.
-            sellButton.GetComponentInChildren<TMP_Text>().text = "Sell: $" + sellValue;
+            sellButton.GetComponentInChildren<TMP_Text>(true).text = "Sell: $" + sellValue;
             sellButton.gameObject.SetActive(true);
         }
         else

@@ -300,7 +300,7 @@ public class UpgradesMediumManager : MonoBehaviour
         if (selectedTower != null)
         {
             int sellValue = selectedTower.CalculateSellValue();
-            sellButton.GetComponentInChildren<TMP_Text>().text = "Sell: $" + sellValue;
+            sellButton.GetComponentInChildren<TMP_Text>(true).text = "Sell: $" + sellValue;
             sellButton.gameObject.SetActive(true);
         }
         else

@@ -31,6 +31,10 @@ public class EasyUpgradeTests
         Assert.NotNull(Game.Named("RoundPanel"));
         Game.Do("click -4 0", "rclick -8 0");
         Assert.Null(Game.Named("UpgradePanel"));
+        Game.Find<DartMonkey>().pops = 7;
+        Game.Do("click -4 0");
+        Assert.Equal(("Sell: $140", "7"), (Game.Text("SellLabel"), Game.Text("Pops")));
+        Assert.Equal(0, Game.Exceptions);
     }
 
     [Fact]

@@ -31,6 +31,8 @@ public class MediumUpgradeTests
         Game.Do("click -4 0", "click -8 -4.5");
         Assert.Null(Game.Named("UpgradePanel"));
         Assert.NotNull(Game.Named("RoundPanel"));
+        Game.Do("click -4 0");
+        Assert.Equal("Sell: $140", Game.Text("SellLabel"));
         Assert.Equal(0, Game.Exceptions);
     }
 
