@@ -291,23 +291,20 @@ public static partial class Scenes
     static RoundSendObject.BloonSendGrouping G(bloon.Layer layer, int count, float gap, float startDelay = 1, bool camo = false) =>
         new RoundSendObject.BloonSendGrouping { layer = layer, amountOfBloons = count, delayBetweenBloons = gap, startDelay = startDelay, isCamo = camo };
 
-    /// <summary>Fifty rounds: the first six show each kind (plain, camo, black and white, zebra and rainbow, ceramic, a MOAB), the rest grow.</summary>
+    /// <summary>Fifty rounds, growing: plain bloons first, camo groups every fourth round from round 4,
+    /// black and white from round 8, zebra from 14, rainbow from 18, ceramic from 22, MOABs from 26.</summary>
     public static RoundSendObject[] EasyRounds()
     {
-        var rounds = new List<RoundSendObject.BloonSendGrouping[]>
+        var rounds = new List<RoundSendObject.BloonSendGrouping[]>();
+        for (int r = 1; r <= 50; r++)
         {
-            new[] { G(bloon.Layer.red, 6, 0.8f) },
-            new[] { G(bloon.Layer.blue, 4, 0.8f), G(bloon.Layer.green, 2, 0.8f, 1, true) },
-            new[] { G(bloon.Layer.black, 2, 1.5f), G(bloon.Layer.white, 2, 1.5f) },
-            new[] { G(bloon.Layer.zebra, 2, 2f), G(bloon.Layer.rainbow, 1, 2f) },
-            new[] { G(bloon.Layer.ceramic, 2, 2.5f) },
-            new[] { G(bloon.Layer.yellow, 4, 0.8f), G(bloon.Layer.moab, 1, 1f, 2) },
-        };
-        for (int r = 7; r <= 50; r++)
-        {
-            bloon.Layer strong = (bloon.Layer)System.Math.Min((int)bloon.Layer.ceramic, r / 4);
-            var groups = new List<RoundSendObject.BloonSendGrouping> { G(bloon.Layer.pink, r, 0.5f), G(strong == bloon.Layer.lead ? bloon.Layer.black : strong, r / 5, 1f, 1, r % 5 == 0) };
-            if (r % 10 == 0) groups.Add(G(bloon.Layer.moab, r / 10, 3f, 2));
+            var groups = new List<RoundSendObject.BloonSendGrouping> { G((bloon.Layer)System.Math.Min(4, (r - 1) / 3), 4 + 2 * r, 0.6f) };
+            if (r % 4 == 0) groups.Add(G((bloon.Layer)System.Math.Min(4, r / 8), 3, 0.8f, 1, true));
+            if (r >= 8) groups.Add(G(r % 2 == 0 ? bloon.Layer.black : bloon.Layer.white, r / 4, 0.8f));
+            if (r >= 14) groups.Add(G(bloon.Layer.zebra, r / 7, 1f));
+            if (r >= 18) groups.Add(G(bloon.Layer.rainbow, r / 9, 1f));
+            if (r >= 22) groups.Add(G(bloon.Layer.ceramic, r / 11, 1.5f));
+            if (r >= 26 && r % 2 == 0) groups.Add(G(bloon.Layer.moab, (r - 22) / 4, 4f, 2));
             rounds.Add(groups.ToArray());
         }
         return rounds.ConvertAll(g =>

@@ -19,16 +19,18 @@ public class EasyTests
         Assert.Equal(1, Time.timeScale);
 
         Easy.Start();
-        Easy.Resources.roundsNumber = 2;
-        Game.Do("key Space", "wait 5");
-        Assert.Equal(4, Easy.Bloons.Count(b => b.currentLayer == bloon.Layer.blue && !b.isCamo));
-        Game.Do("wait 2");
-        Assert.Contains(Easy.Bloons, b => b.currentLayer == bloon.Layer.green && b.isCamo);
+        Easy.Resources.roundsNumber = 4;
+        Game.Do("key Space", "wait 8");
+        Assert.DoesNotContain(Easy.Bloons, b => b.isCamo);
+        Game.Do("wait 1.5");
+        Assert.Contains(Easy.Bloons, b => b.isCamo);
 
         Easy.Start();
-        Easy.Resources.roundsNumber = 6;
-        Game.Do("key Space", "wait 7");
-        Assert.Single(Easy.Bloons, b => b.currentLayer == bloon.Layer.moab && b.GetComponent<BigBloonBehaviour>() != null);
+        Easy.Resources.roundsNumber = 26;
+        Game.Do("key Space");
+        for (int i = 0; i < 800 && !Easy.Bloons.Any(b => b.currentLayer == bloon.Layer.moab); i++) Game.Do("wait 0.1");
+        Assert.NotNull(Easy.Bloons.Single(b => b.currentLayer == bloon.Layer.moab).GetComponent<BigBloonBehaviour>());
+        Assert.True(Easy.Resources.isAllBloonsSent);
     }
 
     [Fact]
