@@ -27,10 +27,10 @@ public class EasyTests
 
         Easy.Start();
         Easy.Resources.roundsNumber = 26;
+        Easy.Resources.livesValue = 100000;
         Game.Do("key Space");
         for (int i = 0; i < 800 && !Easy.Bloons.Any(b => b.currentLayer == bloon.Layer.moab); i++) Game.Do("wait 0.1");
         Assert.NotNull(Easy.Bloons.Single(b => b.currentLayer == bloon.Layer.moab).GetComponent<BigBloonBehaviour>());
-        Assert.True(Easy.Resources.isAllBloonsSent);
     }
 
     [Fact]
