@@ -119,20 +119,23 @@ public static partial class Scenes
     static RoundSendObjectMedium.BloonSendGrouping M(BloonsMedium.Layer layer, int count, float gap, float startDelay = 1) =>
         new RoundSendObjectMedium.BloonSendGrouping { layer = layer, amountOfBloons = count, delayBetweenBloons = gap, startDelay = startDelay };
 
-    /// <summary>Sixty-five rounds: the first four show plain, black and white, zebra and rainbow, and ceramic; the rest grow.</summary>
+    /// <summary>Sixty-five rounds: plain bloons, then black and white; later rounds grow, with zebra from
+    /// round 16, rainbow from 20 and ceramic from 24.</summary>
     public static RoundSendObjectMedium[] MediumRounds()
     {
         var rounds = new List<RoundSendObjectMedium.BloonSendGrouping[]>
         {
             new[] { M(BloonsMedium.Layer.red, 5, 0.8f), M(BloonsMedium.Layer.blue, 3, 0.8f) },
             new[] { M(BloonsMedium.Layer.black, 2, 1.5f), M(BloonsMedium.Layer.white, 2, 1.5f) },
-            new[] { M(BloonsMedium.Layer.zebra, 2, 2f), M(BloonsMedium.Layer.rainbow, 1, 2f) },
-            new[] { M(BloonsMedium.Layer.ceramic, 2, 2.5f) },
         };
-        for (int r = 5; r <= 65; r++)
+        for (int r = 3; r <= 65; r++)
         {
-            BloonsMedium.Layer strong = (BloonsMedium.Layer)System.Math.Min((int)BloonsMedium.Layer.ceramic, r / 5);
-            rounds.Add(new[] { M(BloonsMedium.Layer.pink, r, 0.5f), M(strong == BloonsMedium.Layer.lead ? BloonsMedium.Layer.black : strong, r / 5, 1f) });
+            var groups = new List<RoundSendObjectMedium.BloonSendGrouping> { M((BloonsMedium.Layer)System.Math.Min(4, (r - 1) / 3), 3 + r, 0.8f) };
+            if (r >= 10) groups.Add(M(r % 2 == 0 ? BloonsMedium.Layer.black : BloonsMedium.Layer.white, r / 5, 1f));
+            if (r >= 16) groups.Add(M(BloonsMedium.Layer.zebra, r / 8, 1f));
+            if (r >= 20) groups.Add(M(BloonsMedium.Layer.rainbow, r / 10, 1.5f));
+            if (r >= 24) groups.Add(M(BloonsMedium.Layer.ceramic, r / 12, 2f));
+            rounds.Add(groups.ToArray());
         }
         return rounds.ConvertAll(g =>
         {
