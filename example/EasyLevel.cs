@@ -12,8 +12,6 @@ public static partial class Scenes
         new Vector2(0, 3), new Vector2(3, 3), new Vector2(3, -5),
     };
 
-    static readonly float[] BloonSpeeds = { 2f, 2.8f, 3.6f, 6.4f, 7f, 3.6f, 4f, 2f, 3.6f, 4.4f, 5f };
-
     static void Easy()
     {
         Camera();
@@ -24,7 +22,7 @@ public static partial class Scenes
         GameObject pathObject = Obj("Path");
         PathContainer path = pathObject.AddComponent<PathContainer>();
         path.allPoints = Path(pathObject.transform, EasyPath);
-        GameObject bloonPrefab = EasyBloon();
+        GameObject bloonPrefab = BloonPrefab<bloon>("Bloon", 0.25f);
         GameObject moabPrefab = Moab(bloonPrefab);
         GameObject dartMonkey = DartMonkeyPrefab();
         GameObject tackShooter = TackShooterPrefab();
@@ -44,17 +42,7 @@ public static partial class Scenes
         Set(send, "startTransform", path.allPoints[0]);
 
         // Stats, shop and round panel.
-        resources.roundsText = Text(canvas, "RoundsText", "", 7.75f, 4.6f);
-        resources.moneyText = Text(canvas, "MoneyText", "", 7.75f, 4.2f);
-        resources.livesText = Text(canvas, "LivesText", "", 7.75f, 3.8f);
-        resources.nomoneyTxt = Text(canvas, "NoMoneyText", "Not enough money!", 7.75f, 3.4f);
-        resources.nomoneyTxt.gameObject.SetActive(false);
-        resources.waitTime = 2;
-        resources.bloonScript = bloonPrefab.GetComponent<bloon>();
-        resources.bloonPrefabs = new[] { bloonPrefab };
-        resources.roundsNumber = 1;
-        resources.isRoundEnded = true;
-
+        Stats(canvas, resources, bloonPrefab, bloonPrefab.GetComponent<bloon>());
         GameObject upgradePanel = Panel(canvas, "UpgradePanel", 7.75f, -1.5f, 4.5f, 6, false);
         GameObject shopInfo = Panel(canvas, "ShopInfoPanel", 7.75f, 1.5f, 4.5f, 1.2f);
         TextMeshProUGUI shopInfoText = Text(shopInfo.transform, "ShopInfoText", "", 7.75f, 1.5f, 4.5f, 1.2f);
@@ -169,33 +157,39 @@ public static partial class Scenes
         Set(um, "sellButton", Button(p, "Sell", 7.75f, -2.7f));
     }
 
-    static GameObject EasyBloon()
+    /// <summary>The money, lives and round texts and the inspector values of a ResourceManagement or ResourcesMediumManagement.</summary>
+    static void Stats(Transform canvas, MonoBehaviour manager, GameObject bloonPrefab, MonoBehaviour bloonScript)
     {
-        GameObject g = Player.CreatePrefab("Bloon");
-        BloonParts(g, 0.25f);
-        bloon b = g.AddComponent<bloon>();
-        b.bloonSpeeds = BloonSpeeds;
-        b.sprites = BloonSprites();
-        return g;
+        dynamic resources = manager;
+        resources.roundsText = Text(canvas, "RoundsText", "", 7.75f, 4.6f);
+        resources.moneyText = Text(canvas, "MoneyText", "", 7.75f, 4.2f);
+        resources.livesText = Text(canvas, "LivesText", "", 7.75f, 3.8f);
+        resources.nomoneyTxt = Text(canvas, "NoMoneyText", "Not enough money!", 7.75f, 3.4f);
+        resources.nomoneyTxt.gameObject.SetActive(false);
+        resources.waitTime = 2;
+        Set(manager, "bloonScript", bloonScript);
+        resources.bloonPrefabs = new[] { bloonPrefab };
+        resources.roundsNumber = 1;
+        resources.isRoundEnded = true;
     }
 
-    static Sprite[] BloonSprites() => new[] { new Sprite { name = "Bloon" }, new Sprite { name = "Lead" }, new Sprite { name = "Zebra" }, new Sprite { name = "Rainbow" }, new Sprite { name = "Ceramic" } };
-
-    static void BloonParts(GameObject g, float radius)
+    /// <summary>A bloon prefab (tag Bloon, on the bloon layer) with its bloon or BloonsMedium script.</summary>
+    static GameObject BloonPrefab<T>(string name, float radius) where T : MonoBehaviour
     {
+        GameObject g = Player.CreatePrefab(name);
         g.tag = "Bloon";
         g.layer = BloonLayer;
-        g.AddComponent<SpriteRenderer>().sprite = new Sprite { name = g.name };
+        g.AddComponent<SpriteRenderer>().sprite = new Sprite { name = name };
         Circle<CircleCollider2D>(g, radius);
+        dynamic b = g.AddComponent<T>();
+        b.bloonSpeeds = new[] { 2f, 2.8f, 3.6f, 6.4f, 7f, 3.6f, 4f, 2f, 3.6f, 4.4f, 5f };
+        b.sprites = new[] { new Sprite { name = "Bloon" }, new Sprite { name = "Lead" }, new Sprite { name = "Zebra" }, new Sprite { name = "Rainbow" }, new Sprite { name = "Ceramic" } };
+        return g;
     }
 
     static GameObject Moab(GameObject bloonPrefab)
     {
-        GameObject g = Player.CreatePrefab("MOAB");
-        BloonParts(g, 0.6f);
-        bloon b = g.AddComponent<bloon>();
-        b.bloonSpeeds = BloonSpeeds;
-        b.sprites = BloonSprites();
+        GameObject g = BloonPrefab<bloon>("MOAB", 0.6f);
         BigBloonBehaviour big = g.AddComponent<BigBloonBehaviour>();
         big.bloonObject = bloonPrefab;
         big.layerHealth = 20;

@@ -21,11 +21,7 @@ public static partial class Scenes
         GameObject pathObject = Obj("Path");
         PathContainerMedium path = pathObject.AddComponent<PathContainerMedium>();
         path.allPoints = Path(pathObject.transform, MediumPath);
-        GameObject bloonPrefab = Player.CreatePrefab("Bloon");
-        BloonParts(bloonPrefab, 0.25f);
-        BloonsMedium b = bloonPrefab.AddComponent<BloonsMedium>();
-        b.bloonSpeeds = BloonSpeeds;
-        b.sprites = BloonSprites();
+        GameObject bloonPrefab = BloonPrefab<BloonsMedium>("Bloon", 0.25f);
         GameObject dartMonkey = DartMonkeyMediumPrefab();
 
         GameObject manager = Obj("GameManagerMedium");
@@ -37,17 +33,8 @@ public static partial class Scenes
         Set(send, "allRounds", MediumRounds());
         Set(send, "bloonPrefab", bloonPrefab);
         Set(send, "startTransform", path.allPoints[0]);
-        resources.roundsText = Text(canvas, "RoundsText", "", 7.75f, 4.6f);
-        resources.moneyText = Text(canvas, "MoneyText", "", 7.75f, 4.2f);
-        resources.livesText = Text(canvas, "LivesText", "", 7.75f, 3.8f);
-        resources.nomoneyTxt = Text(canvas, "NoMoneyText", "Not enough money!", 7.75f, 3.4f);
-        resources.nomoneyTxt.gameObject.SetActive(false);
-        resources.waitTime = 2;
-        resources.bloonScript = b;
-        resources.bloonPrefabs = new[] { bloonPrefab };
+        Stats(canvas, resources, bloonPrefab, bloonPrefab.GetComponent<BloonsMedium>());
         resources.bloonsInRound = new List<BloonsMedium>();
-        resources.roundsNumber = 1;
-        resources.isRoundEnded = true;
 
         GameObject upgradePanel = Panel(canvas, "UpgradePanel", 7.75f, -1.5f, 4.5f, 6, false);
         GameObject shopInfo = Panel(canvas, "ShopInfoPanel", 7.75f, 1.5f, 4.5f, 1.2f);
