@@ -123,7 +123,8 @@ public static class Commands
 
     static void ShowUi(GameObject g, int depth)
     {
-        string what = g.GetComponent<Button>() is Button b ? "button" + (b.interactable ? "" : " (disabled)") + (g.GetComponent<Image>()?.fillAmount < 1 ? $" fill {g.GetComponent<Image>().fillAmount:0.00}" : "")
+        TMP_Text label = g.transform.childCount > 0 ? g.transform.GetChild(0).GetComponent<TMP_Text>() : null;
+        string what = g.GetComponent<Button>() is Button b ? "button" + (label != null && label.name == g.name + "Label" ? $" \"{label.text}\"" : "") + (b.interactable ? "" : " (disabled)") + (g.GetComponent<Image>()?.fillAmount < 1 ? $" fill {g.GetComponent<Image>().fillAmount:0.00}" : "")
             : g.GetComponent<TMP_Text>() is TMP_Text t ? $"text \"{t.text.Replace("\n", " / ")}\" {t.color}"
             : g.GetComponent<Text>() is Text x ? $"text \"{x.text.Replace("\n", " / ")}\" {x.color}"
             : g.GetComponent<Image>() is Image i && g.transform.childCount == 0 ? $"image {i.color}" + (i.sprite != null ? $" [{i.sprite.name}]" : "") + (i.fillAmount < 1 ? $" fill {i.fillAmount:0.00}" : "")
@@ -132,7 +133,7 @@ public static class Commands
         for (int k = 0; k < g.transform.childCount; k++)
         {
             GameObject child = g.transform.GetChild(k).gameObject;
-            if (child.activeSelf) ShowUi(child, depth + 1);
+            if (child.activeSelf && child.name != g.name + "Label") ShowUi(child, depth + 1);
         }
     }
 }
