@@ -133,7 +133,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Player.StopCoroutines(this);
         public static void print(object message) => Debug.Log(message);
     }
 

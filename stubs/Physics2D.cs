@@ -34,7 +34,7 @@ namespace UnityEngine
     /// <summary>An axis-aligned box of the given size centred on the object (rotation is left out).</summary>
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         internal override float extent => size.magnitude / 2;
         internal override bool Contains(Vector2 point, Vector2 at) => Mathf.Abs(point.x - at.x) <= size.x / 2 && Mathf.Abs(point.y - at.y) <= size.y / 2;
         internal override bool MeetsCircle(Vector2 at, Vector2 c, float r)
@@ -49,7 +49,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float gravityScale;
         public CollisionDetectionMode2D collisionDetectionMode;
     }
 

@@ -45,8 +45,6 @@ namespace UnityEngine
         /// <summary>The latest created active scene object of that name.</summary>
         public static GameObject Find(string name) => SceneObjects().LastOrDefault(g => g.name == name && g.activeInHierarchy);
 
-        public static IEnumerable<GameObject> Roots() => SceneObjects().Where(g => g.transform.parent == null);
-
         /// <summary>Clears the world, time and log, then loads scene index at once.</summary>
         public static void Boot(int index)
         {
@@ -275,7 +273,7 @@ namespace UnityEngine
         public static float time => (float)Player.time;
     }
 
-    public enum KeyCode { None, Space, Escape, Return, I, A, B, C, D, S, W }
+    public enum KeyCode { None, Space, Escape, I }
 
     public static class Input
     {

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke()
         {
             foreach (UnityAction a in listeners.ToArray()) Player.Call(() => a());
@@ -39,7 +38,7 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         [SerializeField] float fill = 1f;
-        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
+        public float fillAmount { get => fill; set => fill = Mathf.Clamp(value, 0f, 1f); }
     }
 
     public class Text : Graphic

@@ -80,7 +80,7 @@ public class EasyTowerTests
         bloon ceramic = Easy.Bloons.Single();
         Projectile[] tacks = Game.All<Projectile>();
         Assert.Equal(64, tacks.Length + 10 - ceramic.layerHealth);
-        Assert.Equal(7, tacks.Select(t => Mathf.RoundToInt(t.transform.rotation.eulerAngles.z)).Distinct().Count());
+        Assert.Equal(7, tacks.Select(t => t.transform.right.ToString()).Distinct().Count());
         Assert.Equal(10 - ceramic.layerHealth, tack.pops + 10 - ceramic.layerHealth - tack.pops);
         Game.Do("wait 0.2");
         Assert.Empty(Game.All<Projectile>());
