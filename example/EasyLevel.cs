@@ -180,7 +180,7 @@ public static partial class Scenes
         g.tag = "Bloon";
         g.layer = BloonLayer;
         g.AddComponent<SpriteRenderer>().sprite = new Sprite { name = name };
-        Circle<CircleCollider2D>(g, radius);
+        Circle(g, radius);
         dynamic b = g.AddComponent<T>();
         b.bloonSpeeds = new[] { 2f, 2.8f, 3.6f, 6.4f, 7f, 3.6f, 4f, 2f, 3.6f, 4.4f, 5f };
         b.sprites = new[] { new Sprite { name = "Bloon" }, new Sprite { name = "Lead" }, new Sprite { name = "Zebra" }, new Sprite { name = "Rainbow" }, new Sprite { name = "Ceramic" } };
@@ -204,7 +204,7 @@ public static partial class Scenes
         GameObject g = Player.CreatePrefab(name);
         g.AddComponent<SpriteRenderer>().sprite = new Sprite { name = name };
         g.AddComponent<Rigidbody2D>();
-        Circle<CircleCollider2D>(g, radius, true);
+        Circle(g, radius, true);
         g.AddComponent<Projectile>().speed = speed;
         return g;
     }
@@ -216,7 +216,7 @@ public static partial class Scenes
         SpriteRenderer r = g.AddComponent<SpriteRenderer>();
         r.sprite = new Sprite { name = name };
         r.color = color;
-        Circle<CircleCollider2D>(g, 0.4f);
+        Circle(g, 0.4f);
         return g;
     }
 

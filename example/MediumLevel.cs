@@ -76,7 +76,7 @@ public static partial class Scenes
     {
         GameObject g = Player.CreatePrefab(name);
         g.AddComponent<SpriteRenderer>().sprite = new Sprite { name = name };
-        Circle<CircleCollider2D>(g, radius, true);
+        Circle(g, radius, true);
         g.AddComponent<DartProjectilesMedium>();
         return g;
     }

@@ -137,12 +137,11 @@ public static partial class Scenes
         return g;
     }
 
-    static T Circle<T>(GameObject g, float radius, bool trigger = false) where T : Component
+    static void Circle(GameObject g, float radius, bool trigger = false)
     {
         CircleCollider2D c = g.AddComponent<CircleCollider2D>();
         c.radius = radius;
         c.isTrigger = trigger;
-        return g.GetComponent<T>();
     }
 
     static void Box(GameObject g, float w, float h, bool trigger = true)
