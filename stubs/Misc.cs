@@ -41,6 +41,7 @@ namespace UnityEngine
         public static Camera main => GameObject.FindWithTag("MainCamera")?.GetComponent<Camera>();
         /// <summary>A screen point is the same as a world point here.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
+        public Vector3 WorldToScreenPoint(Vector3 position) => position;
     }
 
     public static class Gizmos

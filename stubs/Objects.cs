@@ -118,7 +118,8 @@ namespace UnityEngine
         public GameObject gameObject => gameObject_;
         public Transform transform => gameObject_.transform;
         public string tag { get => gameObject_.tag; set => gameObject_.tag = value; }
-        public T GetComponent<T>() => gameObject_.GetComponent<T>();
+        /// <summary>Like Unity, a destroyed component can no longer be asked for its object's components.</summary>
+        public T GetComponent<T>() => destroyed ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.") : gameObject_.GetComponent<T>();
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public bool CompareTag(string t) => gameObject_.tag == t;
@@ -140,6 +141,8 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
     }
+
+    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }

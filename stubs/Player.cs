@@ -179,6 +179,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject g)
             {
+                foreach (Component c in g.Hierarchy().SelectMany(x => x.components).Where(awoken.Contains).ToArray()) Send(c, "OnDestroy");
                 foreach (GameObject x in g.Hierarchy().ToArray())
                 {
                     foreach (Component c in x.components) { c.destroyed = true; StopCoroutines(c); }
@@ -190,6 +191,7 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
+                if (awoken.Contains(c)) Send(c, "OnDestroy");
                 c.destroyed = true;
                 StopCoroutines(c);
                 c.gameObject.components.Remove(c);
