@@ -78,8 +78,9 @@ public class DartMonkey : Tower
 
         if (isSuperMonkeyActive)
         {
-            // cooldownTimer is not counted up during the ability, so this fill stays fixed while
-            // it is active.
+            // cooldownTimer counts the ability's elapsed time here, so the fill rises while it is
+            // active.
+            cooldownTimer += Time.deltaTime;
             UpdateCooldownUI(SuperMonkeyFanClubDuration - cooldownTimer, SuperMonkeyFanClubDuration);
             // Returning here stops the cooldown from counting down while the ability is running.
             return;
@@ -113,9 +114,18 @@ public class DartMonkey : Tower
 
     private void OnSuperMonkeyButtonClick()
     {
-        if (superMonkeyButton != null && !isSuperMonkeyActive && cooldownTimer <= 0)
+        if (superMonkeyButton != null && !isSuperMonkeyActive && cooldownTimer <= 0 && path2Level == 4)
         {
             ActivateSuperMonkeyFanClub();
+        }
+    }
+
+    private void OnDestroy()
+    {
+        // A sold Dart Monkey leaves the shared button, so a later click does not reach it.
+        if (superMonkeyButton != null)
+        {
+            superMonkeyButton.onClick.RemoveListener(OnSuperMonkeyButtonClick);
         }
     }
 
@@ -339,7 +349,10 @@ public class DartMonkey : Tower
         // Revert nearby monkeys back to normal after duration
         foreach (DartMonkey monkey in nearbyMonkeys)
         {
-            monkey.RevertFromSuperMonkey();
+            if (monkey != null)
+            {
+                monkey.RevertFromSuperMonkey();
+            }
         }
 
         superMonkeyCoroutine = null;

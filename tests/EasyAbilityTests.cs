@@ -12,20 +12,27 @@ public class EasyAbilityTests
         Easy.Start();
         DartMonkey fan = Easy.Place<DartMonkey>("DartMonkeyShop", -4, 0);
         DartMonkey near = Easy.Place<DartMonkey>("DartMonkeyShop", -4, -1.5f);
+        DartMonkey far = Easy.Place<DartMonkey>("DartMonkeyShop", 1.5f, 0);
         Easy.Resources.moneyAmount = 20000;
+        DartMonkey sold = Easy.Place<DartMonkey>("DartMonkeyShop", -3, 1);
         Game.Do("click -4 0", "press Path2Buy", "press Path2Buy", "press Path2Buy", "press Path2Buy");
         Game.Do("press SuperMonkey");
-        Assert.Equal((0.05f, 0.05f), (fan.attackSpeed, near.attackSpeed));
+        Assert.Equal((0.05f, 0.05f, 0.05f, 0.9f), (fan.attackSpeed, near.attackSpeed, sold.attackSpeed, far.attackSpeed));
         Assert.Equal("DartMonkeyUpgrades/Super_Monkey_Fan_Club", near.GetComponent<SpriteRenderer>().sprite.name);
         Button button = Game.Named("SuperMonkey").GetComponent<Button>();
         Assert.False(button.interactable);
-        Game.Do("wait 15.1");
+        Game.Do("click -3 1", "press Sell", "wait 15.1");
         Assert.Equal((0.9f, 0.9f), (fan.attackSpeed, near.attackSpeed));
         Game.Do("wait 10");
         Assert.InRange(button.GetComponent<Image>().fillAmount, 0.3f, 0.37f);
         Game.Do("wait 20.1");
         Assert.True(button.interactable);
         Assert.Equal(1f, button.GetComponent<Image>().fillAmount);
+
+        // A sold Dart Monkey with the ability no longer answers the shared button.
+        Game.Do("click 1.5 0", "press Path2Buy", "press Path2Buy", "press Path2Buy", "press Path2Buy", "click -4 0", "press Sell", "wait 0.05", "press SuperMonkey");
+        Assert.Equal(0.05f, far.attackSpeed);
+        Assert.DoesNotContain(Debug.entries, e => e.type == LogType.Error || e.type == LogType.Exception);
     }
 
     [Fact]
