@@ -162,7 +162,7 @@ public class Tower : MonoBehaviour
         {
             if (path1Level >= 2 && path2Level > 2)
             {
-                return path1Level < 3;
+                return path1Level < 2;
             }
             else
             {
@@ -173,7 +173,7 @@ public class Tower : MonoBehaviour
         {
             if (path2Level >= 2 && path1Level > 2)
             {
-                return path2Level < 3;
+                return path2Level < 2;
             }
             else
             {

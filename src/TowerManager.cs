@@ -30,9 +30,12 @@ public class TowerManager : MonoBehaviour
             if (tower != null)
             {
                 // The previous tower is closed before switching, so only one panel is open at a
-                // time.
-                selectedTower?.DisplayUpgradePanel(false);
-                selectedTower?.rangeIndicator?.GetComponent<RangeIndicator>().Hide();
+                // time; a sold one is gone and is left alone.
+                if (selectedTower != null)
+                {
+                    selectedTower.DisplayUpgradePanel(false);
+                    selectedTower.rangeIndicator?.GetComponent<RangeIndicator>().Hide();
+                }
 
                 // Update the selected tower
                 selectedTower = tower;

@@ -33,9 +33,12 @@ public class TowerMediumManager : MonoBehaviour
             if (tower != null)
             {
                 // The old selection's panel and range are hidden before switching, so only one
-                // tower shows its panel at a time.
-                selectedtowerMedium?.DisplayUpgradePanel(false);
-                selectedtowerMedium?.rangeIndicator?.GetComponent<RangeMediumIndicator>().Hide();
+                // tower shows its panel at a time; a sold one is gone and is left alone.
+                if (selectedtowerMedium != null)
+                {
+                    selectedtowerMedium.DisplayUpgradePanel(false);
+                    selectedtowerMedium.rangeIndicator?.GetComponent<RangeMediumIndicator>().Hide();
+                }
 
                 selectedtowerMedium = tower;
                 selectedtowerMedium.DisplayUpgradePanel(true);

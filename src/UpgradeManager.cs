@@ -255,6 +255,7 @@ public class UpgradeManager : MonoBehaviour
                     SetMaxUpgradeReached(selectedTower, "Path1");
                 }
                 UpdateUpgradePanel();
+                UpdateSellButton();
             }
         }
     }
@@ -268,11 +269,11 @@ public class UpgradeManager : MonoBehaviour
                 if (selectedTower.path2Level == 4)
                 {
                     SetMaxUpgradeReached(selectedTower, "Path2");
-                    // Shows the ability button on any path-2 level 4, whatever the tower type; the
-                    // click handler checks for TackShooter.
+                    // Shows the ability button when a Tack Shooter's path 2 reaches level 4.
                     ActivateBladeMaelstromButton();
                 }
                 UpdateUpgradePanel();
+                UpdateSellButton();
             }
         }
     }
@@ -312,8 +313,8 @@ public class UpgradeManager : MonoBehaviour
         // Crosspath rule: once one path is past level 2, the other is capped at 2.
         bool isPath1AvailableforPath2 = selectedTower.path1Level == 2 && selectedTower.path2Level > 2;
         bool isPath2AvailableforPath1 = selectedTower.path2Level == 2 && selectedTower.path1Level > 2;
-        bool isAnotherPathMaxedPath1 = IsPathMaxedForType(selectedTower.towerName, "Path1");
-        bool isAnotherPathMaxedPath2 = IsPathMaxedForType(selectedTower.towerName, "Path2");
+        bool isAnotherPathMaxedPath1 = IsPathMaxedForType(selectedTower.towerName, "Path2");
+        bool isAnotherPathMaxedPath2 = IsPathMaxedForType(selectedTower.towerName, "Path1");
 
         // Path 1
         if (selectedTower.path1Level == 4)
@@ -448,7 +449,7 @@ public class UpgradeManager : MonoBehaviour
         if (selectedTower != null)
         {
             int sellValue = selectedTower.CalculateSellValue();
-            // Sell value is recomputed only on selection, not each frame.
+            // Sell value is recomputed on selection and after each upgrade, not each frame.
             sellButton.GetComponentInChildren<TMP_Text>(true).text = "Sell: $" + sellValue;
             sellButton.gameObject.SetActive(true);
         }
@@ -644,8 +645,8 @@ public class UpgradeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the type flags for a tower that is leaving. Another tower maxed on a path keeps that
-    /// flag, whatever its type.
+    /// Clears the type flags for a tower that is leaving, unless another tower of its type is still
+    /// maxed on that path.
     /// </summary>
     public void ResetMaxUpgradeReached(Tower tower)
     {
@@ -665,7 +666,7 @@ public class UpgradeManager : MonoBehaviour
         // FindObjectsOfType scans the whole scene, so this is only run on sell, not per frame.
         foreach (var towerObj in FindObjectsOfType<Tower>())
         {
-            if (towerObj != tower)
+            if (towerObj != tower && towerObj.towerName == tower.towerName)
             {
                 if (towerObj.path1Level == 4)
                 {
@@ -678,13 +679,13 @@ public class UpgradeManager : MonoBehaviour
             }
         }
 
-        if (!anyOtherTower1Maxed)
+        if (anyOtherTower1Maxed)
         {
-            path1MaxedForTowerType[tower.towerName] = false;
+            path1MaxedForTowerType[tower.towerName] = true;
         }
-        if (!anyOtherTower2Maxed)
+        if (anyOtherTower2Maxed)
         {
-            path2MaxedForTowerType[tower.towerName] = false;
+            path2MaxedForTowerType[tower.towerName] = true;
         }
     }
 
@@ -770,7 +771,7 @@ public class UpgradeManager : MonoBehaviour
 
     private void ActivateBladeMaelstromButton()
     {
-        if (bladeMaelstromButton != null)
+        if (selectedTower is TackShooter && bladeMaelstromButton != null)
         {
             bladeMaelstromButton.gameObject.SetActive(true);
             bladeMaelstromButton.interactable = true; // Ensure button is interactable

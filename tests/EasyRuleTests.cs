@@ -87,7 +87,7 @@ public class EasyRuleTests
         Game.Do("click -4 0", "key Escape", "press Restart", "wait 0.1");
         DartMonkey dart = Easy.Place<DartMonkey>("DartMonkeyShop", -4, 0);
         Game.Do("click -4 0", "press Path1Buy");
-        Assert.Equal(("Dart Monkey", "Razor Sharp Shots", "Sell: $140"), (Game.Text("TowerName"), Game.Text("Path1Name"), Game.Text("SellLabel")));
+        Assert.Equal(("Dart Monkey", "Razor Sharp Shots", "Sell: $259"), (Game.Text("TowerName"), Game.Text("Path1Name"), Game.Text("SellLabel")));
         Assert.Equal(1, dart.path1Level);
 
         Game.Do("key Escape", "press Home", "wait 0.1", "press Easy", "press Play", "wait 0.1");

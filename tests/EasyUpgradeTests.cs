@@ -65,6 +65,7 @@ public class EasyUpgradeTests
         DartMonkey other = Easy.Place<DartMonkey>("DartMonkeyShop", -4, -1.5f);
         Game.Do("click -4 -1.5", "press Path1Buy", "press Path1Buy", "press Path1Buy");
         Assert.Equal(18, other.pierce);
+        Assert.Equal("Another Path Maxed", Game.Text("Path1Name"));
         Game.Do("press Path1Buy");
         Assert.Equal((100, 2f), (other.pierce, other.damage));
         Game.Do("press Path2Buy", "press Path2Buy", "press Path2Buy");
@@ -125,6 +126,10 @@ public class EasyUpgradeTests
         Assert.Empty(Game.All<Tower>());
         Assert.Null(Game.Named("UpgradePanel"));
         Assert.NotNull(Game.Named("RoundPanel"));
+        Easy.Place<DartMonkey>("DartMonkeyShop", -4, -1.5f);
+        Game.Do("click -4 -1.5");
+        Assert.NotNull(Game.Named("UpgradePanel"));
+        Assert.Equal(0, Game.Exceptions);
     }
 
     [Fact]
