@@ -238,11 +238,12 @@ public class DartMonkeyMedium : TowerMedium
     #region Upgrade Methods for Path 1
 
     /// <summary>
-    /// Sets pierce to the given value rather than adding to it.
+    /// Sets pierce to the given value rather than adding to it; during the boost the value is
+    /// boosted too, so the revert leaves the upgrade's pierce.
     /// </summary>
     void IncreasePierce(int newPierce)
     {
-        pierce = newPierce;
+        pierce = isSuperMonkey ? newPierce * SuperMonkeyPierceMultiplier : newPierce;
     }
 
     void IncreaseRange(float additionalRange)
@@ -257,12 +258,12 @@ public class DartMonkeyMedium : TowerMedium
 
     void SetSpikeOPult()
     {
-        pierce = 18;
+        IncreasePierce(18);
     }
 
     void SetJuggernaut()
     {
-        pierce = 100;
+        IncreasePierce(100);
         damage = 2f;
     }
     #endregion
@@ -354,8 +355,7 @@ public class DartMonkeyMedium : TowerMedium
     {
         isSuperMonkey = false;
         attackSpeed /= SuperMonkeyAttackSpeedMultiplier;
-        // Integer division restores pierce only when it has not changed since the boost; an
-        // upgrade mid-boost is divided by three too.
+        // An upgrade bought mid-boost was boosted by IncreasePierce, so dividing gives its pierce.
         pierce /= SuperMonkeyPierceMultiplier;
     }
     #endregion

@@ -75,6 +75,10 @@ public class MediumUpgradeTests
         Assert.Equal(650 - 200 - 170 + 259, Medium.Resources.moneyAmount);
         Assert.Empty(Game.All<TowerMedium>());
         Assert.Null(Game.Named("UpgradePanel"));
+        Medium.Place(-4, -1.5f);
+        Game.Do("click -4 -1.5");
+        Assert.NotNull(Game.Named("UpgradePanel"));
+        Assert.Equal(0, Game.Exceptions);
     }
 
     [Fact]
@@ -87,6 +91,8 @@ public class MediumUpgradeTests
         Game.Do("click -4 0", "press Path2Buy", "press Path2Buy", "press Path2Buy", "press Path2Buy", "press SuperMonkeyButton");
         Assert.Equal((0.27f, 3), (near.attackSpeed, near.pierce));
         Assert.Equal(0.27f, fan.attackSpeed, 3);
+        Game.Do("click -4 -1.5", "press Path1Buy");
+        Assert.Equal(9, near.pierce);
         Button button = fan.superMonkeyButton;
         Assert.False(button.interactable);
         Game.Do("wait 1");
@@ -95,6 +101,6 @@ public class MediumUpgradeTests
         Assert.True(button.interactable);
         Assert.False(fan.cooldownText.gameObject.activeSelf);
         Game.Do("wait 10.1");
-        Assert.Equal((0.9f, 1), (near.attackSpeed, near.pierce));
+        Assert.Equal((0.9f, 3), (near.attackSpeed, near.pierce));
     }
 }
