@@ -126,6 +126,7 @@ public class BloonsMedium : MonoBehaviour
                 if(isSplitLayer(currentLayer))
                 {
                     _resourceManagement.bloonsInRound.Remove(this);
+                    MarkAsPopped();
                     SplitBloon(currentLayer, damage);
                     return;
                 }

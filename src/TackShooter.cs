@@ -109,9 +109,11 @@ public class TackShooter : Tower
             if (distance <= attackRange)
             {
                 bloonInRange = true;
-                // Deals damage to every bloon in range on every frame, regardless of
-                // nextAttackTime; only the visual rings are rate-limited.
-                bloon.GetComponent<bloon>().Hit((int)damage, this);
+                // Deals damage to every bloon in range once per attack interval, with the rings.
+                if (Time.time >= nextAttackTime)
+                {
+                    bloon.GetComponent<bloon>().Hit((int)damage, this);
+                }
             }
         }
 

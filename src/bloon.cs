@@ -136,9 +136,10 @@ public class bloon : MonoBehaviour
                 _resourceManagement.IncreaseMoney();
 
                 // Split layers hand all remaining damage to the children and return, so the loop
-                // stops here.
+                // stops here; the children set their own look.
                 if (isSplitLayer(currentLayer))
                 {
+                    audioSource.Play();
                     SplitBloon(currentLayer, damage);
                     return;
                 }

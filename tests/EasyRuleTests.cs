@@ -43,14 +43,17 @@ public class EasyRuleTests
     public void APoppedBlackLeavesTwoPinksThatLookAndMoveLikePinks()
     {
         Easy.Start();
+        AudioSource pop = Game.Named("GameManager").GetComponent<AudioSource>();
+        int plays = pop.plays;
         Pop(bloon.Layer.black, 1);
+        Assert.Equal(plays + 1, pop.plays);
         Assert.All(Easy.Bloons, b => Assert.Equal((Color.magenta, 7f), (b.GetComponent<SpriteRenderer>().color, b.speed)));
         Pop(bloon.Layer.zebra, 1);
         Assert.Equal(new[] { "Bloon", "Bloon" }, Easy.Bloons.Select(b => b.GetComponent<SpriteRenderer>().sprite.name));
     }
 
     [Fact]
-    public void RingOfFirePopsSplittingBloonsWithoutAnExceptionOrRunawayPinks()
+    public void RingOfFireHitsOncePerAttackAndPopsSplittingBloonsWithoutAnExceptionOrRunawayPinks()
     {
         Easy.Start();
         Game.Find<TowerDamage>().gameObject.SetActive(false);
@@ -58,10 +61,20 @@ public class EasyRuleTests
         Easy.Resources.moneyAmount = 20000;
         Game.Do("click -1 -2.15", "press Path1Buy", "press Path1Buy", "press Path1Buy", "press Path1Buy", "click -8 0");
         float money = Easy.Resources.moneyAmount;
-        Easy.Spawn(bloon.Layer.black, new Vector2(-1.5f, -3), 3);
-        Easy.Spawn(bloon.Layer.zebra, new Vector2(-1.5f, -3), 3);
-        Easy.Spawn(bloon.Layer.ceramic, new Vector2(-1.5f, -3), 3);
-        Game.Do("wait 1");
+        // Standing bloons (their children stand too) stay in the ring's range until popped.
+        bloon Standing(bloon.Layer layer)
+        {
+            bloon b = Easy.Spawn(layer, new Vector2(-1.5f, -3), 3);
+            b.bloonSpeeds = new float[11];
+            b.speed = 0;
+            return b;
+        }
+        Standing(bloon.Layer.ceramic);
+        Game.Do("wait 0.25");
+        Assert.Equal(bloon.Layer.ceramic, Assert.Single(Easy.Bloons).currentLayer);
+        Standing(bloon.Layer.black);
+        Standing(bloon.Layer.zebra);
+        Game.Do("wait 10");
         Assert.Equal(0, Game.Exceptions);
         Assert.Empty(Easy.Bloons);
         Assert.Equal(money + 11 + 23 + 95, Easy.Resources.moneyAmount);

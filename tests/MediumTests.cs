@@ -50,6 +50,7 @@ public class MediumTests
             return (string.Join(" ", Medium.Bloons.Select(x => x.currentLayer.ToString()).OrderBy(x => x)), Medium.Resources.moneyAmount - money);
         }
         Assert.Equal(("pink pink", 1f), Pop(BloonsMedium.Layer.black, 1));
+        Assert.Equal(("pink pink", 1f), Pop(BloonsMedium.Layer.black, 1, 1));
         Assert.Equal(("pink pink", 1f), Pop(BloonsMedium.Layer.white, 1));
         Assert.Equal(("black white", 1f), Pop(BloonsMedium.Layer.zebra, 1));
         Assert.Equal(("zebra zebra", 1f), Pop(BloonsMedium.Layer.rainbow, 1));
