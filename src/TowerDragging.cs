@@ -160,7 +160,7 @@ public class TowerDragging : MonoBehaviour, IBeginDragHandler, IDragHandler, IEn
             return true; // If mapBounds isn't set, assume it's valid
         }
 
-        // World position is passed where a screen point is expected, with a null camera.
-        return RectTransformUtility.RectangleContainsScreenPoint(mapBounds, position, null);
+        // The world position is turned into the screen point the rect test expects.
+        return RectTransformUtility.RectangleContainsScreenPoint(mapBounds, Camera.main.WorldToScreenPoint(position), null);
     }
 }

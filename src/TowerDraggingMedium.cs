@@ -149,9 +149,9 @@ public class TowerDraggingMedium : MonoBehaviour, IBeginDragHandler, IDragHandle
         }
 
        
-        // Passes a world position as a screen point with a null camera, which treats the canvas as
+        // The world position is turned into a screen point; the null camera treats the canvas as
         // screen-space overlay.
-        bool isWithinBounds = RectTransformUtility.RectangleContainsScreenPoint(mapBounds, position, null);
+        bool isWithinBounds = RectTransformUtility.RectangleContainsScreenPoint(mapBounds, Camera.main.WorldToScreenPoint(position), null);
         return isWithinBounds;
     }
 
