@@ -32,7 +32,8 @@ public class SendManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Space))
+        // At timeScale 0 the game is paused or over, and Space waits for it.
+        if (Input.GetKeyDown(KeyCode.Space) && Time.timeScale != 0)
         {
             if (_resourceManagement.isRoundEnded)
             {
