@@ -311,8 +311,8 @@ public class UpgradeManager : MonoBehaviour
         int path2Price = selectedTower.GetNextUpgradePrice(path2Name);
 
         // Crosspath rule: once one path is past level 2, the other is capped at 2.
-        bool isPath1AvailableforPath2 = selectedTower.path1Level == 2 && selectedTower.path2Level > 2;
-        bool isPath2AvailableforPath1 = selectedTower.path2Level == 2 && selectedTower.path1Level > 2;
+        bool isPath1CappedByPath2 = selectedTower.path1Level == 2 && selectedTower.path2Level > 2;
+        bool isPath2CappedByPath1 = selectedTower.path2Level == 2 && selectedTower.path1Level > 2;
         bool isAnotherPathMaxedPath1 = IsPathMaxedForType(selectedTower.towerName, "Path2");
         bool isAnotherPathMaxedPath2 = IsPathMaxedForType(selectedTower.towerName, "Path1");
 
@@ -325,7 +325,7 @@ public class UpgradeManager : MonoBehaviour
             path1BuyText.color = Color.gray;
             path1UpgradeImage.gameObject.SetActive(false);
         }
-        else if (isPath1AvailableforPath2)
+        else if (isPath1CappedByPath2)
         {
             path1UpgradeName.text = "Max Upgrade";
             path1UpgradePrice.text = ""; // Hide the price
@@ -362,7 +362,7 @@ public class UpgradeManager : MonoBehaviour
             path2BuyText.color = Color.gray;
             path2UpgradeImage.gameObject.SetActive(false);
         }
-        else if (isPath2AvailableforPath1)
+        else if (isPath2CappedByPath1)
         {
             path2UpgradeName.text = "Max Upgrade";
             path2UpgradePrice.text = ""; // Hide the price
