@@ -147,8 +147,7 @@ public class bloon : MonoBehaviour
                 {
                     // NextLayer returns false only for red, meaning the last layer has popped and
                     // the bloon is removed.
-                    bool isLast = NextLayer();
-                    if (!isLast)
+                    if (!NextLayer())
                     {
                         MarkAsPopped();
                         _resourceManagement.bloonsInRound.Remove(this);
@@ -330,7 +329,7 @@ public class bloon : MonoBehaviour
         this.pathIndex = pathPointIndex;
         this.isCamo = isCamo;
         // space layers
-        Vector2 facingDir = (Vector2)(PathContainer.pathPoints[pathIndex].position - this.transform.position).normalized;
+        Vector2 facingDir = (PathContainer.pathPoints[pathIndex].position - this.transform.position).normalized;
         transform.position += (Vector3)facingDir * (0.2f * spaceOffset);
         Hit(overflowDamage, null);
     }
