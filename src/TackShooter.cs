@@ -152,11 +152,11 @@ public class TackShooter : Tower
 
     private IEnumerator BladeMaelstromRoutine()
     {
-        int bladesPerSecond = 20;
+        int bladeWaves = 20;
         // 20 waves over 5 s gives one wave every 0.25 s.
-        float interval = BladeMaelstromDuration / bladesPerSecond;
+        float interval = BladeMaelstromDuration / bladeWaves;
 
-        for (int i = 0; i < bladesPerSecond; i++)
+        for (int i = 0; i < bladeWaves; i++)
         {
             foreach (Transform shootPoint in shootPoints)
             {
