@@ -151,8 +151,7 @@ public class TowerDraggingMedium : MonoBehaviour, IBeginDragHandler, IDragHandle
        
         // The world position is turned into a screen point; the null camera treats the canvas as
         // screen-space overlay.
-        bool isWithinBounds = RectTransformUtility.RectangleContainsScreenPoint(mapBounds, Camera.main.WorldToScreenPoint(position), null);
-        return isWithinBounds;
+        return RectTransformUtility.RectangleContainsScreenPoint(mapBounds, Camera.main.WorldToScreenPoint(position), null);
     }
 
    
