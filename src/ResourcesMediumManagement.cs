@@ -82,10 +82,10 @@ public class ResourcesMediumManagement : MonoBehaviour
     {
         for (int i = 0; i < numberofBloons; i++)
         {
-            GameObject bloonPrefab = Instantiate(bloonPrefabs[i % bloonPrefabs.Length]);
-            bloonPrefab.transform.position = PathContainerMedium.pathPointsinMedium[0].position;
+            GameObject newBloon = Instantiate(bloonPrefabs[i % bloonPrefabs.Length]);
+            newBloon.transform.position = PathContainerMedium.pathPointsinMedium[0].position;
 
-            bloonPrefab.GetComponent<BloonsMedium>().InitialiseBloon(BloonsMedium.Layer.pink);
+            newBloon.GetComponent<BloonsMedium>().InitialiseBloon(BloonsMedium.Layer.pink);
             yield return new WaitForSeconds(3.5f);
         }
     }
