@@ -70,6 +70,7 @@ namespace UnityEngine
             frameCount++;
             Time.deltaTime = FrameSeconds * Time.timeScale;
             time += Time.deltaTime;
+            Physics2D.Step();
             Input.Clear();
             foreach (Action a in inputQueue.ToArray()) Call(a);
             inputQueue.Clear();
@@ -80,7 +81,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour b && started.Contains(b) && b.isActiveAndEnabled && !b.destroyed) Send(b, "Update");
             foreach (Coroutine co in coroutines.ToArray()) if (co.Ready()) co.Step();
             coroutines.RemoveAll(co => co.done);
-            Physics2D.Step();
             foreach (var d in toDestroy.Where(d => d.due <= time).ToArray())
             {
                 toDestroy.Remove(d);

@@ -76,12 +76,12 @@ public class EasyTowerTests
         Easy.Start();
         TackShooter tack = Easy.Place<TackShooter>("TackShooterShop", -1, -2.15f);
         Easy.Spawn(bloon.Layer.ceramic, new Vector2(-1.5f, -3), 3);
-        Game.Do("wait 0.05");
+        Game.Do("wait 0.07");   // tacks fired in a frame's Update first move in the next frame's physics step
         bloon ceramic = Easy.Bloons.Single();
         Projectile[] tacks = Game.All<Projectile>();
         Assert.Equal(64, tacks.Length + 10 - ceramic.layerHealth);
         Assert.Equal(7, tacks.Select(t => t.transform.right.ToString()).Distinct().Count());
-        Assert.Equal(10 - ceramic.layerHealth, tack.pops + 10 - ceramic.layerHealth - tack.pops);
+        Assert.Equal(2, ceramic.layerHealth);   // each of the eight tacks facing it took one of its ten hits
         Game.Do("wait 0.2");
         Assert.Empty(Game.All<Projectile>());
     }

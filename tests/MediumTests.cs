@@ -33,6 +33,16 @@ public class MediumTests
         Medium.Spawn(BloonsMedium.Layer.black, Scenes.MediumPath[6], 7);
         Game.Do("wait 1");
         Assert.Equal(49, Medium.Resources.livesValue);
+
+        // A dart reaching a splitting bloon in the frame it leaves the last point finds it gone.
+        Medium.Start();
+        Vector2 end = Scenes.MediumPath[7];
+        Medium.Spawn(BloonsMedium.Layer.black, end - new Vector2(0.01f, 0), 7);
+        Object.Instantiate(Game.Find<TowerDamageMedium>().projectilePrefab, end - new Vector2(0, 50 / 60f), Quaternion.identity)
+            .GetComponent<DartProjectilesMedium>().Initialize(Vector3.up, 50, 1, null);
+        Game.Do("wait 0.1");
+        Assert.Equal((0, 49), (Game.Exceptions, Medium.Resources.livesValue));
+        Assert.Empty(Medium.Resources.bloonsInRound);
     }
 
     [Fact]
