@@ -71,6 +71,7 @@ namespace UnityEngine
             Time.deltaTime = FrameSeconds * Time.timeScale;
             time += Time.deltaTime;
             Physics2D.Step();
+            DestroyDue();
             Input.Clear();
             foreach (Action a in inputQueue.ToArray()) Call(a);
             inputQueue.Clear();
@@ -81,6 +82,12 @@ namespace UnityEngine
                 if (c is MonoBehaviour b && started.Contains(b) && b.isActiveAndEnabled && !b.destroyed) Send(b, "Update");
             foreach (Coroutine co in coroutines.ToArray()) if (co.Ready()) co.Step();
             coroutines.RemoveAll(co => co.done);
+            DestroyDue();
+        }
+
+        /// <summary>Due destroys: after the physics step (as in Unity, so one called in a trigger comes before Start) and at the end of the frame.</summary>
+        static void DestroyDue()
+        {
             foreach (var d in toDestroy.Where(d => d.due <= time).ToArray())
             {
                 toDestroy.Remove(d);

@@ -96,6 +96,16 @@ public class MediumTests
         rm.RoundsIncrement();
         rm.IncomeGained();
         Assert.Equal(money + 314, rm.moneyAmount);
+
+        // Children that split again as they are made, in a dart's hit, hold no place in the round.
+        Medium.Start();
+        rm = Medium.Resources;
+        Medium.Spawn(BloonsMedium.Layer.ceramic, new Vector2(-8, -3), 1).Hit(9, null);
+        DartProjectilesMedium dart = Object.Instantiate(Game.Find<TowerDamageMedium>().projectilePrefab, new Vector2(-7.5f, -3), Quaternion.identity).GetComponent<DartProjectilesMedium>();
+        dart.damage = 3;
+        dart.Initialize(Vector3.right, 0, 1, null);
+        Game.Do("wait 0.5");
+        Assert.Equal((8, 8), (rm.bloonsInRound.Count, rm.bloonsInRound.Count(b => b != null)));
     }
 
     [Fact]
